@@ -36,5 +36,7 @@ namespace DalriRa.Models
         public string ImageUrl { get; set; }
 
         public bool ShowShareButton { get; set; }
+
+        public Color ExpireDateColor { get; set; }
     }
 }

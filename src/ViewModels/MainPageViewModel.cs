@@ -22,11 +22,8 @@ using DalriRa.Services.Dialog;
 using DalriRa.Services.Firebase;
 using DalriRa.Views;
 using XF.Material.Forms.UI.Dialogs;
-using DalriRa.Services.SignalrRTC;
-using DalriRa.Services.Signalr.Dto;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
-using DalriRa.Services.Signalr;
 
 namespace DalriRa.ViewModels
 {

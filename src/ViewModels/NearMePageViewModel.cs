@@ -20,7 +20,6 @@ namespace DalriRa.ViewModels
     using DalriRa.Helpers;
     using DalriRa.Logging;
     using DalriRa.Models;
-    using DalriRa.Models.General;
     using DalriRa.Models.NearMe;
     using DalriRa.Services.Category.DTOs;
     using DalriRa.Services.Common;

@@ -15,8 +15,6 @@ using DalriRa.Extensions;
 using DalriRa.Helpers;
 using DalriRa.Logging;
 using DalriRa.Models;
-using DalriRa.Requests;
-using DalriRa.Responses;
 using DalriRa.Services.Common;
 using DalriRa.Services.Dialog;
 using DalriRa.Services.Firebase;

@@ -17,7 +17,6 @@ using DalriRa.Services.Authentication.DTOs;
 using DalriRa.Services.Common;
 using DalriRa.Services.Dialog;
 using DalriRa.Services.Firebase;
-using DalriRa.ViewModels.Base;
 
 namespace DalriRa.ViewModels
 {

@@ -14,7 +14,6 @@ using DalriRa.Models;
 using DalriRa.Services.Common;
 using DalriRa.Services.Dialog;
 using DalriRa.Services.Firebase;
-using DalriRa.ViewModels.Base;
 
 namespace DalriRa.ViewModels
 {

@@ -10,7 +10,6 @@ using DalriRa.Helpers;
 using DalriRa.Logging;
 using DalriRa.Services.Common;
 using DalriRa.Services.Dialog;
-using DalriRa.ViewModels.Base;
 
 namespace DalriRa.ViewModels
 {

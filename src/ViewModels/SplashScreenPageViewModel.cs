@@ -13,7 +13,6 @@ using DalriRa.Services.Category.DTOs;
 using DalriRa.Services.Common;
 using DalriRa.Services.Dialog;
 using DalriRa.Services.Firebase;
-using DalriRa.ViewModels.Base;
 
 namespace DalriRa.ViewModels
 {

@@ -1,14 +1,14 @@
 using System.Collections.Generic;
-using Microsoft.AppCenter.Crashes;
 using Prism.Events;
 using Sharpnado.Presentation.Forms.CustomViews.Tabs;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using DalriRa.Services.Firebase;
-using DalriRa.ViewModels.Home;
 
 namespace DalriRa.Views
 {
+	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class AccountPage:BasePage
 	{
 		IFirebaseAnalytics eventTracker;

@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using DalriRa.Helpers;
-using DalriRa.Data.Models;
 using DalriRa.ViewModels;
 
 namespace DalriRa.Views

@@ -1,10 +1,12 @@
 using DalriRa.Services.Firebase;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using System.Collections.Generic;
 
 namespace DalriRa.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OtherPage : BasePage
     {
         IFirebaseAnalytics eventTracker;

@@ -13,21 +13,9 @@ using System.Collections.Generic;
 
 namespace DalriRa.Views
 {
-    [XamlFilePath("Views\\Product\\ProductDetailPage.xaml")]
     public partial class ProductDetailPage : BasePage
     {
 		readonly IFirebaseAnalytics eventTracker;
-
-		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private BasePage TheProductDetailPage;
-		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private TabHostView TabHost;
-		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private UnderlinedTabItem TheLocationView;
-		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private ViewSwitcher Switcher;
-		[GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Map TheMap;
 
         public ProductDetailPage()
         {

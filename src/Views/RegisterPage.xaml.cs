@@ -7,7 +7,6 @@ using DalriRa.Services.Firebase;
 
 namespace DalriRa.Views
 {
-    [XamlFilePath("Views\\Register\\RegisterPage.xaml")]
     public partial class RegisterPage : ContentPage
     {
         private IFirebaseAnalytics eventTracker;

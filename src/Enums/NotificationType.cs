@@ -1,0 +1,9 @@
+namespace DalriRa.Enums
+{
+    public enum NotificationType
+    {
+        Product,
+        Category,
+        Coupon
+    }
+}

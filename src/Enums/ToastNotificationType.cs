@@ -1,0 +1,8 @@
+namespace DalriRa.Enums
+{
+    public enum ToastNotificationType
+    {
+        Info,
+        Success
+    }
+}

@@ -1,0 +1,8 @@
+using Prism.Events;
+
+namespace DalriRa.Events
+{
+    public class TabReselectedEvent : PubSubEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace DalriRa.Logging
+{
+    public interface ILoggingService
+    {
+        void Error(Exception exception);
+    }
+}

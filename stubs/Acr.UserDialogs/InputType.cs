@@ -1,0 +1,11 @@
+// Stand-in of Acr.UserDialogs written for this app's headless host.
+namespace Acr.UserDialogs
+{
+    public enum InputType
+    {
+        Default,
+        Email,
+        Number,
+        Password
+    }
+}
