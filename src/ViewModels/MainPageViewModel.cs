@@ -122,8 +122,13 @@ namespace DalriRa.ViewModels
             base.OnNavigatedTo(parameters);
             SetNotificationCount();
             // Coming back from a pushed page keeps the current selections and lists; only the
-            // badge is refreshed, since SetNotificationCount runs before this return.
-            if (parameters.Any() && parameters.GetNavigationMode() is NavigationMode.Back)
+            // badge is refreshed, since SetNotificationCount runs before this return. A category
+            // handed back from the notifications becomes the pending category and reloads.
+            if (parameters.ContainsKey("categoryId"))
+            {
+                Settings.CategoryId = Convert.ToInt32(parameters["categoryId"]);
+            }
+            else if (parameters.Any() && parameters.GetNavigationMode() is NavigationMode.Back)
             {
                 return;
             }

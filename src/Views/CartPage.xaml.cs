@@ -225,7 +225,9 @@ namespace DalriRa.Views
             {
                 if (page != null && page.Resources != null && page.Resources.TryGetValue(key, out var value))
                     return value;
-                return Application.Current.Resources[key];
+                // Per-platform fonts are stored as OnPlatform and convert to this platform's value.
+                value = Application.Current.Resources[key];
+                return value is OnPlatform<string> platformValue ? (string)platformValue : value;
             }
         }
     }

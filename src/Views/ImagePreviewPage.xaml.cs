@@ -26,6 +26,9 @@ namespace DalriRa.Views
 
             NavigationPage.SetHasNavigationBar(this, false);
             TheImage.Source = source;
+            doubleTapGestureRecognizer = new TapGestureRecognizer { NumberOfTapsRequired = 2 };
+            doubleTapGestureRecognizer.Tapped += OnImagePreviewDoubleTapped;
+            TheImage.GestureRecognizers.Add(doubleTapGestureRecognizer);
 
             eventTracker = DependencyService.Get<DalriRa.Services.Firebase.IFirebaseAnalytics>();
         }

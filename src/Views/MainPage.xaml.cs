@@ -303,7 +303,9 @@ namespace DalriRa.Views
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return (T)value;
-            return (T)Application.Current.Resources[key];
+            // Per-platform values are stored as OnPlatform and convert to this platform's value.
+            value = Application.Current.Resources[key];
+            return value is OnPlatform<T> platformValue ? platformValue : (T)value;
         }
     }
 }
