@@ -13,8 +13,15 @@ namespace DalriRa.Extensions
 
         public static IEnumerable<T> DistinctBy<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
         {
+            // Each enumeration starts with its own set, so a query can be run more than once.
             var seen = new HashSet<TKey>();
-            return source.Where(item => seen.Add(keySelector(item)));
+            foreach (var item in source)
+            {
+                if (seen.Add(keySelector(item)))
+                {
+                    yield return item;
+                }
+            }
         }
 
         public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)

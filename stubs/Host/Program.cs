@@ -69,7 +69,7 @@ while (!phone.HasQuit)
     var rest = words.Length > 1 ? words[1].Trim() : string.Empty;
     try
     {
-        if (phone.Dialog != null && command != "quit")
+        if (phone.Dialog != null && command != "quit" && command != "back")
         {
             phone.Answer(line);
             continue;
@@ -93,7 +93,7 @@ while (!phone.HasQuit)
                 phone.Type(field, text);
                 break;
             case "enter":
-                phone.Enter(rest);
+                phone.Enter(rest.Trim('"'));
                 break;
             case "back":
                 phone.Back();
