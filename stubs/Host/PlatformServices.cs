@@ -67,12 +67,28 @@ namespace DalriRa.Host
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => Http.GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("The phone stand-in has no isolated storage.");
+        // UriImageSource keeps its image cache here; the host draws no images, so the store keeps nothing.
+        public IIsolatedStorageFile GetUserStoreForApplication() => new NoStorage();
 
         public void OpenUriAction(Uri uri) => openUri(uri);
 
         public void QuitApplication() => quit();
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
+
+        sealed class NoStorage : IIsolatedStorageFile
+        {
+            public Task CreateDirectoryAsync(string path) => Task.CompletedTask;
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(false);
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(false);
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(DateTimeOffset.MinValue);
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(new MemoryStream());
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new MemoryStream());
+        }
     }
 }
