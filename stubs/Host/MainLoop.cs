@@ -13,7 +13,7 @@ namespace DalriRa.Host
         static readonly TimeSpan QuietTime = TimeSpan.FromMilliseconds(200);
 
         readonly object gate = new object();
-        readonly Queue<Action> queue = new Queue<Action>();
+        readonly Queue<(Action Work, bool Counts)> queue = new Queue<(Action, bool)>();
         readonly List<(DateTime Due, Action Work)> timers = new List<(DateTime, Action)>();
         readonly Thread thread;
         DateTime lastActivity = DateTime.UtcNow;
@@ -54,14 +54,18 @@ namespace DalriRa.Host
 
         public override SynchronizationContext CreateCopy() => this;
 
-        public void Post(Action work)
+        public void Post(Action work) => Post(work, true);
+
+        // Work that does not count (reading the screen) neither unsettles the app nor runs the renderer's duties.
+        void Post(Action work, bool counts)
         {
             lock (gate)
             {
                 if (stopping)
                     return;
-                queue.Enqueue(work);
-                settled = false;
+                queue.Enqueue((work, counts));
+                if (counts)
+                    settled = false;
                 Monitor.PulseAll(gate);
             }
         }
@@ -80,8 +84,9 @@ namespace DalriRa.Host
             }
         }
 
-        /// <summary>Runs func on the main thread and waits for it; its exception comes back to the caller.</summary>
-        public T Invoke<T>(Func<T> func)
+        /// <summary>Runs func on the main thread and waits for it; its exception comes back to the caller. Unless it
+        /// counts, it is taken as only looking (the app stays settled).</summary>
+        public T Invoke<T>(Func<T> func, bool counts = true)
         {
             if (IsMainThread)
                 return func();
@@ -101,7 +106,7 @@ namespace DalriRa.Host
                 {
                     done.SetException(e);
                 }
-            });
+            }, counts);
             return done.Task.GetAwaiter().GetResult();
         }
 
@@ -162,7 +167,7 @@ namespace DalriRa.Host
             while (true)
             {
                 Action work = null;
-                bool quiet = false;
+                var counts = true;
                 lock (gate)
                 {
                     while (work == null)
@@ -172,7 +177,7 @@ namespace DalriRa.Host
                         var now = DateTime.UtcNow;
                         if (queue.Count > 0)
                         {
-                            work = queue.Dequeue();
+                            (work, counts) = queue.Dequeue();
                             break;
                         }
                         var next = -1;
@@ -190,22 +195,24 @@ namespace DalriRa.Host
                         if (!quietReported && now - lastActivity >= QuietTime && !Busy())
                         {
                             quietReported = true;
-                            quiet = true;
+                            counts = false;
                             work = ReportQuiet;
                             break;
                         }
                         Monitor.Wait(gate, 20);
                     }
-                    if (!quiet)
+                    if (counts)
                     {
-                        lastActivity = DateTime.UtcNow;
                         quietReported = false;
                         settled = false;
                     }
                 }
                 Guard(work);
-                if (!quiet)
-                    Guard(AfterTurn);
+                if (!counts)
+                    continue;
+                Guard(AfterTurn);
+                lock (gate)
+                    lastActivity = DateTime.UtcNow;
             }
         }
 

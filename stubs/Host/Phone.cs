@@ -110,7 +110,7 @@ namespace DalriRa.Host
         public static Phone Start(PhoneOptions options = null) => new Phone(options ?? new PhoneOptions());
 
         /// <summary>The current screen: the page title, the tab bar, the visible texts, the loading indicator and the open dialog.</summary>
-        public string Screen() => loop.Invoke(ReadScreen);
+        public string Screen() => loop.Invoke(ReadScreen, false);
 
         public void Tap(string text) => Touching(text, 1);
 
@@ -364,12 +364,19 @@ namespace DalriRa.Host
             {
                 loop.WaitSettled(Left(deadline));
                 var generation = loop.Generation;
-                if (loop.Invoke(() => dialogs.Current == null && attempt()))
+                if (loop.Invoke(() => dialogs.Current == null && attempt() && Acted(), false))
                     return;
                 if (Left(deadline) <= 0)
                     throw new InvalidOperationException("bulunamadı: " + what);
                 loop.WaitNextSettle(generation, Left(deadline));
             }
+        }
+
+        // A command that found its target counts as the app's work (the renderer's duties run after it).
+        bool Acted()
+        {
+            loop.Post(() => { });
+            return true;
         }
 
         static int Left(DateTime deadline) => Math.Max(0, (int)(deadline - DateTime.UtcNow).TotalMilliseconds);
