@@ -27,28 +27,7 @@ namespace DalriRa.Helpers
         }
 
         public async Task<OperationResult.Status> TryWithErrorHandlingAsync(Task operation, Func<Exception, Task<bool>> onError = null)
-        {
-            var result = new OperationResult.Status();
-            _whenStarting?.Invoke();
-            try
-            {
-                await operation;
-            }
-            catch (Exception ex)
-            {
-                result.Exception = ex;
-                if (onError != null)
-                {
-                    await onError(ex);
-                }
-            }
-            finally
-            {
-                _whenFinished?.Invoke();
-            }
-
-            return result;
-        }
+            => await TryWithErrorHandlingAsync(Completion(operation), onError);
 
         public async Task<OperationResult.Result<T>> TryWithErrorHandlingAsync<T>(Task<T> operation, Func<Exception, Task<bool>> onError = null)
         {
@@ -72,6 +51,12 @@ namespace DalriRa.Helpers
             }
 
             return result;
+        }
+
+        private static async Task<bool> Completion(Task operation)
+        {
+            await operation;
+            return true;
         }
     }
 }
