@@ -1,5 +1,5 @@
-// Stand-in of the phone (the console host that runs the app headless): the app's isolated storage, where Forms
-// keeps its image cache (UriImageSource asks for it once); a folder "storage" in the app's data folder.
+// Stand-in of the phone (the console host that runs the app headless): the app's isolated storage (Forms keeps
+// its image cache there), a folder in the current data folder.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -10,23 +10,26 @@ namespace DalriRa.Host
 {
     sealed class IsolatedStorage : IIsolatedStorageFile
     {
-        static string Full(string path) => Path.Combine(FileSystem.AppDataDirectory, "storage", path);
+        static string PathOf(string path) => Path.Combine(FileSystem.AppDataDirectory, "isolated", path);
 
         public Task CreateDirectoryAsync(string path)
         {
-            Directory.CreateDirectory(Full(path));
+            Directory.CreateDirectory(PathOf(path));
             return Task.CompletedTask;
         }
 
-        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(PathOf(path)));
 
-        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(PathOf(path)));
 
-        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(PathOf(path))));
 
         public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
 
         public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
-            => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(PathOf(path)));
+            return Task.FromResult<Stream>(new FileStream(PathOf(path), mode, access, share));
+        }
     }
 }
