@@ -9,6 +9,7 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using DalriRa.Controls;
+using Sharpnado.Presentation.Forms.CustomViews.Tabs;
 using Sharpnado.Presentation.Forms.Effects;
 using Sharpnado.Presentation.Forms.RenderedViews;
 using Xamarin.Forms;
@@ -137,6 +138,9 @@ namespace DalriRa.Host
                 case Image image:
                     if (image.GestureRecognizers.Count > 0 || TapCommandEffect.GetTap(image) != null)
                         Add(image, "[resim]", "[resim]", row);
+                    return;
+                case UnderlinedTabItem tab:
+                    Add(tab, tab.Label, tab.IsSelected ? $"[{tab.Label}]" : tab.Label, row);
                     return;
                 case HorizontalListView horizontal:
                     foreach (var child in horizontal.Children)
