@@ -27,8 +27,10 @@ namespace DalriRa.Behaviors
 
         private void OnCurrentPageChanged(object sender, System.EventArgs e)
         {
+            // A tab chosen while the page is being built (selectedTab) is no switch: navigation itself
+            // calls the tab shown.
             var newPage = _tabbedPage.CurrentPage;
-            if (_currentPage != null && newPage != _currentPage)
+            if (_currentPage != null && newPage != _currentPage && _tabbedPage.Parent != null)
             {
                 var parameters = new NavigationParameters();
                 Call<INavigatedAware>(_currentPage, aware => aware.OnNavigatedFrom(parameters));
