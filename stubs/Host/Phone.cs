@@ -117,22 +117,10 @@ namespace DalriRa.Host
         public void DoubleTap(string text) => Touching(text, 2);
 
         /// <summary>Sets the text of the entry found by x:Name, placeholder or the label before it.</summary>
-        public void Type(string field, string text) => Attempt(field, () =>
-        {
-            var input = Touch.Field(new ScreenReader(ShownPages()), field);
-            if (input != null)
-                Touch.Type(input, text);
-            return input != null;
-        });
+        public void Type(string field, string text) => OnField(field, input => Touch.Type(input, text));
 
         /// <summary>The entry's return key.</summary>
-        public void Enter(string field) => Attempt(field, () =>
-        {
-            var input = Touch.Field(new ScreenReader(ShownPages()), field);
-            if (input != null)
-                Touch.Enter(input);
-            return input != null;
-        });
+        public void Enter(string field) => OnField(field, Touch.Enter);
 
         /// <summary>The hardware back button: closes the open dialog, else goes back as Android does.</summary>
         public void Back()
@@ -354,6 +342,14 @@ namespace DalriRa.Host
             var action = Touch.Tap(new ScreenReader(ShownPages()), text, taps);
             action?.Invoke();
             return action != null;
+        });
+
+        void OnField(string field, Action<InputView> act) => Attempt(field, () =>
+        {
+            var input = Touch.Field(new ScreenReader(ShownPages()), field);
+            if (input != null)
+                act(input);
+            return input != null;
         });
 
         // Retries at each settle until the target is on the screen (no dialog over it), for up to Patience.
