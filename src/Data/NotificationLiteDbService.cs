@@ -9,8 +9,7 @@ using DalriRa.Data.Entity;
 namespace DalriRa.Data
 {
     /// <summary>
-    /// The notification store: a LiteDB file in the app's data folder. The work is done at once,
-    /// so callers that do not await still find it done.
+    /// The notification store: a LiteDB file in the app's data folder. The work is done at once.
     /// </summary>
     public class NotificationLiteDbService : IDisposable
     {

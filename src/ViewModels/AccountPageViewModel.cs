@@ -217,14 +217,13 @@ namespace DalriRa.ViewModels
 
 		private void SetActiveOrders(System.Collections.Generic.List<Services.Category.DTOs.CustomerOrderDto> data)
 		{
-			// An order qualifies when any of its coupons has status 1, and then every coupon of
-			// that order is listed, whatever its own status. An order with mixed statuses can
-			// therefore appear in several lists.
+			// An order qualifies when any of its coupons has status 1, and only those coupons are
+			// listed. An order with mixed statuses therefore appears in several lists.
 			data = data.Where(s => s.OrderCoupons.Contains(x => x.CouponStatusId == 1)).ToList();
 			var orders = new System.Collections.Generic.List<CustomerOrderModel>();
 			foreach(var item in data)
 			{
-				foreach(var coupon in item.OrderCoupons)
+				foreach(var coupon in item.OrderCoupons.Where(x => x.CouponStatusId == 1))
 				{
 					orders.Add(new CustomerOrderModel
 					{
@@ -235,8 +234,8 @@ namespace DalriRa.ViewModels
 						Header = item.Product?.Header,
 						ImageUrl = item.Product?.ImageUrls?.FirstOrDefault(),
 						Quantity = item.Quantity,
-						Url = item.Product.Url,
-						ProductId = item.Product.Id,
+						Url = item.Product?.Url,
+						ProductId = item.Product?.Id ?? 0,
 						ProductVariantId = item.ProductVariant.Id,
 						ShowShareButton = true,
 					});
@@ -254,7 +253,7 @@ namespace DalriRa.ViewModels
 			var orders = new System.Collections.Generic.List<CustomerOrderModel>();
 			foreach(var item in data)
 			{
-				foreach(var coupon in item.OrderCoupons)
+				foreach(var coupon in item.OrderCoupons.Where(x => x.CouponStatusId == 2 || x.CouponStatusId == 3))
 				{
 					orders.Add(new CustomerOrderModel
 					{
@@ -265,8 +264,8 @@ namespace DalriRa.ViewModels
 						Header = item.Product?.Header,
 						ImageUrl = item.Product?.ImageUrls?.FirstOrDefault(),
 						Quantity = item.Quantity,
-						Url = item.Product.Url,
-						ProductId = item.Product.Id,
+						Url = item.Product?.Url,
+						ProductId = item.Product?.Id ?? 0,
 						ProductVariantId = item.ProductVariant.Id,
 					});
 				}
@@ -276,7 +275,7 @@ namespace DalriRa.ViewModels
 
 		private void SetCancelledOrders(System.Collections.Generic.List<Services.Category.DTOs.CustomerOrderDto> data)
 		{
-			// Cancelled orders give one row per order rather than per coupon. All of the order's
+			// Cancelled orders give one row per order rather than per coupon. The order's cancelled
 			// coupon codes are joined with spaces, for example "A1 B2".
 			data = data.Where(s => s.OrderCoupons.Contains(x => x.CouponStatusId == 0)).ToList();
 			var orders = new System.Collections.Generic.List<CustomerOrderModel>();
@@ -284,7 +283,7 @@ namespace DalriRa.ViewModels
 			{
 				orders.Add(new CustomerOrderModel
 				{
-					CouponCode = item.OrderCoupons.Select(s => s.CouponCode).ToDelimitedString(" "),
+					CouponCode = item.OrderCoupons.Where(x => x.CouponStatusId == 0).Select(s => s.CouponCode).ToDelimitedString(" "),
 					CouponStatusId = 0,
 					CouponStatusName = "İptal",
 					ExpireDate = "İptal edildi.",
@@ -292,8 +291,8 @@ namespace DalriRa.ViewModels
 					Header = item.Product?.Header,
 					ImageUrl = item.Product?.ImageUrls?.FirstOrDefault(),
 					Quantity = item.Quantity,
-					Url = item.Product.Url,
-					ProductId = item.Product.Id,
+					Url = item.Product?.Url,
+					ProductId = item.Product?.Id ?? 0,
 					ProductVariantId = item.ProductVariant.Id
 				});
 			}
@@ -307,7 +306,7 @@ namespace DalriRa.ViewModels
 			var orders = new System.Collections.Generic.List<CustomerOrderModel>();
 			foreach(var item in data)
 			{
-				foreach(var coupon in item.OrderCoupons)
+				foreach(var coupon in item.OrderCoupons.Where(x => x.CouponStatusId == -1))
 				{
 					orders.Add(new CustomerOrderModel
 					{
@@ -318,8 +317,8 @@ namespace DalriRa.ViewModels
 						Header = item.Product?.Header,
 						ImageUrl = item.Product?.ImageUrls?.FirstOrDefault(),
 						Quantity = item.Quantity,
-						Url = item.Product.Url,
-						ProductId = item.Product.Id,
+						Url = item.Product?.Url,
+						ProductId = item.Product?.Id ?? 0,
 						ProductVariantId = item.ProductVariant.Id
 					});
 				}

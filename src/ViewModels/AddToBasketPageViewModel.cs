@@ -200,7 +200,7 @@ namespace DalriRa.ViewModels
             }
 
             // On failure nothing is retried. The user sees an alert and stays on the page.
-            var result = await this.TryExecuteWithLoadingIndicatorsAsync(_restPoolService.CartAPI.Add(SelectedProductVariant.Id, OrderCount)).ConfigureAwait(false);
+            var result = await this.TryExecuteWithLoadingIndicatorsAsync(_restPoolService.CartAPI.Add(SelectedProductVariant.Id, OrderCount));
 
             if (result.IsError)
             {

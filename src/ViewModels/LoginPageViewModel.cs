@@ -5,6 +5,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using Prism.Services;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -137,8 +138,8 @@ namespace DalriRa.ViewModels
             var playerId = Settings.PlayerId;
 
 
-            var defaultLat = Settings.DefaultLatitude.ToString();
-            var defaultLng = Settings.DefaultLongitude.ToString();
+            var defaultLat = Settings.DefaultLatitude.ToString(CultureInfo.InvariantCulture);
+            var defaultLng = Settings.DefaultLongitude.ToString(CultureInfo.InvariantCulture);
 
             var result = await this.TryExecuteWithLoadingIndicatorsAsync(_restPoolService.AuthenticationAPI.Login(new LoginRequestDto(Email, Password, playerId, DeviceTypeId, defaultLat, defaultLng)));
 
@@ -163,7 +164,7 @@ namespace DalriRa.ViewModels
             Settings.Token = result.Value.Authtoken;
             Settings.CustGuid = result.Value.CustGuid.ToString();
             Settings.ExpireTimeTicks = result.Value.ExpireTimeTicks;
-            eventTracker.SendEvent("login", new System.Collections.Generic.Dictionary<string, string> { { "method", result.Value.CustGuid.ToString() } });
+            eventTracker.SendEvent("login", new System.Collections.Generic.Dictionary<string, string> { { "method", "email" } });
             // Closes this page as a modal, with animation, and passes no parameters.
             await NavigationService.GoBackAsync(null, true, true);
         }
@@ -205,8 +206,8 @@ namespace DalriRa.ViewModels
 
                 // The Facebook token is saved even if the server login below fails.
                 Settings.FacebookActiveToken = activeToken;
-                var defaultLat = Settings.DefaultLatitude.ToString();
-                var defaultLng = Settings.DefaultLongitude.ToString();
+                var defaultLat = Settings.DefaultLatitude.ToString(CultureInfo.InvariantCulture);
+                var defaultLng = Settings.DefaultLongitude.ToString(CultureInfo.InvariantCulture);
 
                 var result = await this.TryExecuteWithLoadingIndicatorsAsync(
                     _restPoolService.AuthenticationAPI
@@ -216,7 +217,7 @@ namespace DalriRa.ViewModels
                         defaultLat,
                         defaultLng)));
 
-                if (result.IsError)
+                if (result.IsError || result.Value.Authtoken.IsNullOrEmpty())
                     return;
 
                 Settings.Token = result.Value.Authtoken;

@@ -3,6 +3,7 @@ namespace DalriRa.ViewModels
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.Globalization;
     using System.Linq;
     using System.Threading.Tasks;
     using Acr.UserDialogs;
@@ -191,8 +192,8 @@ namespace DalriRa.ViewModels
 
         private async Task Search(SearchMapRequestDto request)
         {
-            // On error, or when the list comes back empty, the method returns early and MyPlaces
-            // keeps the pins from the previous search.
+            // On error the method returns early and MyPlaces keeps the pins from the previous
+            // search; an empty list clears them.
             var list = await this.TryExecuteWithLoadingIndicatorsAsync(this._restPoolService.CategoryAPI.SearchMap(request));
             if (list.IsError)
             {
@@ -201,6 +202,7 @@ namespace DalriRa.ViewModels
 
             if (list.Value.MapProducts.IsNullOrEmpty())
             {
+                this.MyPlaces = new ObservableCollection<PlaceModel>();
                 return;
             }
 
@@ -208,9 +210,8 @@ namespace DalriRa.ViewModels
 
             try
             {
-                // Description holds the product name because the pin handlers find a place by
-                // matching the pin Label against it. Two products with the same name both resolve
-                // to the first match. Tag holds the DTO as JSON so it can be decoded on tap.
+                // Description holds the product name, shown as the pin Label. Tag holds the DTO as
+                // JSON: the pin handlers find a place by it, and decode it on tap.
                 var places = data.Select(s => new PlaceModel
                 {
                     Address = s.ProductName,
@@ -236,12 +237,12 @@ namespace DalriRa.ViewModels
             if (this.Filter is not null)
             {
                 // Category ids are joined with commas, for example {218, 220} becomes "218,220".
-                return new SearchMapRequestDto(this.LastCameraPosition.Target.Latitude, this.LastCameraPosition.Target.Longitude, zoom.ToString(), this.Filter.Distance, this.Filter.CatIds.ToDelimitedString(","), this.Filter.MaxPrice, this.Filter.MinPrice, SearchText);
+                return new SearchMapRequestDto(this.LastCameraPosition.Target.Latitude, this.LastCameraPosition.Target.Longitude, zoom.ToString(CultureInfo.InvariantCulture), this.Filter.Distance, this.Filter.CatIds.ToDelimitedString(","), this.Filter.MaxPrice, this.Filter.MinPrice, SearchText);
             }
 
             // Without a filter: distance 3, no category limit and a price range from 0 to
             // 999999999.
-            return new SearchMapRequestDto(this.LastCameraPosition.Target.Latitude, this.LastCameraPosition.Target.Longitude, zoom.ToString(), 3, "", 999999999, 0, SearchText);
+            return new SearchMapRequestDto(this.LastCameraPosition.Target.Latitude, this.LastCameraPosition.Target.Longitude, zoom.ToString(CultureInfo.InvariantCulture), 3, "", 999999999, 0, SearchText);
         }
 
         /// <summary>
@@ -286,11 +287,11 @@ namespace DalriRa.ViewModels
                 return;
             }
 
-            // The argument must be a Pin. It is matched to a place by its Label, which equals the
-            // place Description.
+            // The argument must be a Pin. It is matched to a place by its Tag, the place's JSON,
+            // which no other place shares.
             Pin pinMap = (Pin)arg;
-            var description = pinMap.Label;
-            var place = MyPlaces.FirstOrDefault(s => s.Description == description) ?? null;
+            var tag = pinMap.Tag as string;
+            var place = MyPlaces.FirstOrDefault(s => s.Tag == tag) ?? null;
             if (place is null)
             {
                 return;
@@ -309,8 +310,8 @@ namespace DalriRa.ViewModels
             }
 
             Pin pinMap = (Pin)arg;
-            var description = pinMap.Label;
-            var place = MyPlaces.FirstOrDefault(s => s.Description == description) ?? null;
+            var tag = pinMap.Tag as string;
+            var place = MyPlaces.FirstOrDefault(s => s.Tag == tag) ?? null;
             if (place is null)
             {
                 return;

@@ -81,7 +81,7 @@ namespace DalriRa.ViewModels
 
             using (NotificationLiteDbService db = new NotificationLiteDbService())
             {
-                db.DeleteAllAsync();
+                await db.DeleteAllAsync();
             }
 
             Notifications.Clear();
@@ -217,7 +217,7 @@ namespace DalriRa.ViewModels
                     // The stored record is looked up again by Id because the model is a separate
                     // object built in FillNotifications.
                     var item = db.ReadAllItems().First(s => s.ID == arg.Id);
-                    db.DeleteItemAsync(item);
+                    await db.DeleteItemAsync(item);
 
                     // Removes the model from the bound collection so the list updates without
                     // reading storage again.

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Com.OneSignal;
@@ -450,10 +451,10 @@ namespace DalriRa.ViewModels
                 playerType = "300";
             }
             // Coordinates are whatever Settings last holds; the splash screen updates them only
-            // when location permission was already granted. ToString uses the current culture, so
-            // under Turkish formatting 41.5 becomes "41,5".
-            var lat = Settings.DefaultLatitude.ToString();
-            var lang = Settings.DefaultLongitude.ToString();
+            // when location permission was already granted. They are written with a decimal point
+            // whatever the device's culture.
+            var lat = Settings.DefaultLatitude.ToString(CultureInfo.InvariantCulture);
+            var lang = Settings.DefaultLongitude.ToString(CultureInfo.InvariantCulture);
             var registerRequest = new RegisterRequestDto()
             {
                 IstanbulNews = IsSelectedIstanbul,
@@ -496,7 +497,7 @@ namespace DalriRa.ViewModels
             //TRACKING
             eventTracker.SendEvent("sign_up", new System.Collections.Generic.Dictionary<string, string>
             {
-                { "method", authResult.Value.CustGuid.ToString() }
+                { "method", "email" }
             });
 
             // Closes the modal and tells the page underneath, through "fromRegister", that it is

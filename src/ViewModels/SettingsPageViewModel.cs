@@ -60,7 +60,7 @@ namespace DalriRa.ViewModels
 
             using (var liteDbService = new NotificationLiteDbService())
             {
-                liteDbService.DeleteAllAsync();
+                await liteDbService.DeleteAllAsync();
             }
             // EmptyAll removes every cached entry, not only user data, so later screens fetch
             // again.

@@ -28,7 +28,7 @@ namespace DalriRa.ViewModels
         private bool _isNotConnected;
         private string _title;
         private string _icon;
-        private bool isBusy, _isNotBusy;
+        private bool isBusy, _isNotBusy = true;
         private State _mainState, _currentState, _skeletonState;
 
         private DelegateCommand<string> _navigateAbsoluteCommand;

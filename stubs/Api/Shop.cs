@@ -222,8 +222,8 @@ namespace DalriRa.Api
                     image_url = x.p.ImageUrls.FirstOrDefault(),
                     icon_path = $"https://picsum.photos/seed/dalrira-pin-{x.p.MapCategoryId}/48/48"
                 }),
-                Latitude = (long)lat,
-                Longitude = (long)lon
+                Latitude = lat,
+                Longitude = lon
             });
         }
 

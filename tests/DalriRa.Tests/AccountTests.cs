@@ -67,9 +67,10 @@ namespace DalriRa.Tests
             phone.Tap("Arkadaşınla Paylaş");
             phone.WaitUntil(s => phone.Opened.Any(o => o.StartsWith("Paylaş: Arkadaşınla Paylaş | Sultanahmet'te") && o.Contains(" Kupon kodu: DLR-7K2M9Q")));
 
+            // The first order's used coupon is listed here alone, not with its active ones.
             var used = Rows(ShowTab(phone, "Kullanılmış", "DLR-3B6N1C"));
-            Assert.Equal(new[] { "DLR-3B6N1C", "DLR-9T5W3E" }, used.Select(r => r.Split(" | ")[3]));
-            Assert.Contains("15.03.2024 tarihinde sona erdi", used[0]);
+            Assert.Equal(new[] { "DLR-7K2M9S", "DLR-3B6N1C", "DLR-9T5W3E" }, used.Select(r => r.Split(" | ")[3]));
+            Assert.Contains("15.03.2024 tarihinde sona erdi", used[1]);
             Assert.DoesNotContain(used, r => r.Contains("Paylaş"));
 
             var cancelled = Rows(ShowTab(phone, "İptal", "DLR-2Q7Z8F"));

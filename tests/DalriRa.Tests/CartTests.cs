@@ -74,7 +74,7 @@ namespace DalriRa.Tests
             phone.Answer("Ana sayfaya dön");
             phone.WaitUntil(s => s.Contains("[Ana Sayfa]") && s.Contains(Breakfast));
 
-            // The cart loads again when its tab is shown.
+            // The cart loads again when its tab is shown; its variant has no deal text.
             phone.Tap("Sepetim");
             phone.WaitUntil(s => s.Contains($"- {ForTwo} |") && s.Contains("| 89.50") && s.Contains("| 1 |"));
             // The stepper stops at 1: no row goes to zero.

@@ -35,7 +35,7 @@ namespace DalriRa.Tests
         }
 
         [Fact]
-        public void MapSearchesAroundTheCameraWithTheTermAndKeepsPinsOfAnEmptyArea()
+        public void MapSearchesAroundTheCameraWithTheTermAndClearsPinsInAnEmptyArea()
         {
             using var phone = Phone.Start();
             var screen = OpenMap(phone);
@@ -56,7 +56,7 @@ namespace DalriRa.Tests
             Pan(phone, 42.5, 31.0);
             phone.Tap(Button);
             Assert.True(phone.WaitSettled());
-            Assert.Equal(5, Pins(phone.WaitUntil(s => s.Contains("[pin] Kızılay'da Izgara Menü"))));
+            Assert.Equal(0, Pins(phone.WaitUntil(s => s.Contains(Button))));
         }
 
         [Fact]
@@ -89,6 +89,19 @@ namespace DalriRa.Tests
             screen = phone.WaitUntil(s => s.Contains(Button));
             Assert.DoesNotContain("₺", screen);
             Assert.DoesNotContain("[pin*]", screen);
+        }
+
+        [Fact]
+        public void PinOfTheSecondDealWithTheSameNamePreviewsThatDeal()
+        {
+            using var phone = Phone.Start(new PhoneOptions { Location = (38.42, 27.15) });
+            OpenMap(phone);
+            phone.Run(() =>
+            {
+                var map = Page(phone).FindByName<Map>("TheMap");
+                map.SendPinClicked(map.Pins.Last(p => p.Label == "Detaylı Oto Yıkama"));
+            });
+            phone.WaitUntil(s => s.Contains("Detaylı Oto Yıkama\n99"));
         }
 
         [Fact]

@@ -88,7 +88,7 @@ namespace DalriRa.Tests
             Assert.NotEmpty(token);
             Assert.True(Guid.TryParse(guid, out _));
             Assert.True(expiry > DateTime.UtcNow.Ticks);
-            Assert.Contains($"login method={guid}", phone.Events);
+            Assert.Contains("login method=email", phone.Events);
             Assert.Contains("LoginPage platform=Android", phone.Events);
         }
 
@@ -148,14 +148,14 @@ namespace DalriRa.Tests
             phone.Tap("Tatil");
             phone.Tap("Üye Ol");
             phone.WaitUntil(s => s.Contains("[Hesabım]") && s.Contains("Ayşe Demir") && s.Contains("ayse@example.com"));
-            var (token, guid, playerId) = phone.Run(() => (Settings.Token, Settings.CustGuid, Settings.PlayerId));
+            var (token, playerId) = phone.Run(() => (Settings.Token, Settings.PlayerId));
             Assert.NotEmpty(token);
             Assert.NotEmpty(playerId);
             var register = calls.Single(c => c.StartsWith("/api/auth/Register "));
             Assert.Contains("CityPath=35", register);
             Assert.Contains($"UserId={playerId}&DeviceTypeId=300", register);
             Assert.Contains("TatilNews=True", register);
-            Assert.Contains($"sign_up method={guid}", phone.Events);
+            Assert.Contains("sign_up method=email", phone.Events);
         }
 
         [Fact]

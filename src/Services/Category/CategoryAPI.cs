@@ -18,8 +18,8 @@ namespace DalriRa.Services.Category
         }
 
         /// <summary>
-        /// Returns the cached categories while the entry stored under the method name is unexpired;
-        /// otherwise it fetches them and caches them for one day.
+        /// Returns the cached categories while the entry stored under the method name is unexpired,
+        /// unless force is set; otherwise it fetches them and caches them for one day.
         /// </summary>
         public async Task<CategoryResponseDto> GetCategories(bool force = false)
         {
@@ -27,7 +27,7 @@ namespace DalriRa.Services.Category
             // The key is the method name, so one cache entry holds the navigations for every city,
             // not one per city.
             string key = nameof(GetCategories);
-            if (!Barrel.Current.IsExpired(key))
+            if (!force && !Barrel.Current.IsExpired(key))
             {
                 var categories = Barrel.Current.Get<CategoryResponseDto>(key);
                 return categories;

@@ -38,7 +38,7 @@ namespace DalriRa.Services.Cart.DTOs
                     UserRewardpointsDuringcheckout = cart.ShoppingCart.UserRewardpointsDuringcheckout,
                     ShoppingCartItems = new ObservableCollection<ShoppingCartItemModel>(cart.ShoppingCart.ShoppingCartItems.Select(s => new ShoppingCartItemModel
                     {
-                        DealText = s.ProductVariant?.DealText.Replace("\r\n", "<br/>"),
+                        DealText = s.ProductVariant?.DealText?.Replace("\r\n", "<br/>"),
                         Id = s.Id,
                         Image = s.Product?.ImageUrls.FirstOrDefault(),
                         Name = s.ProductVariant?.Name,

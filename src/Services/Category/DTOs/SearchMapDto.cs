@@ -53,14 +53,11 @@ namespace DalriRa.Services.Category.DTOs
 		[JsonProperty ("map_products")]
 		public IList<MapProductDto> MapProducts { get; set; }
 
-		/// <summary>
-		/// Typed long, unlike the double coordinates of the request.
-		/// </summary>
 		[JsonProperty ("Latitude")]
-		public long Latitude { get; set; }
+		public double Latitude { get; set; }
 
 		[JsonProperty ("Longitude")]
-		public long Longitude { get; set; }
+		public double Longitude { get; set; }
 
 		public static SearchMapResponseDto FromJson(string json) => JsonConvert.DeserializeObject<SearchMapResponseDto>(json, DalriRa.Helpers.JsonConverterHelper.Settings);
 	}
