@@ -14,7 +14,6 @@ using DalriRa.Logging;
 using DalriRa.Models;
 using DalriRa.Services.Common;
 using DalriRa.Services.Dialog;
-using DevicePage = Xamarin.Forms.Device;
 
 namespace DalriRa.ViewModels
 {
@@ -182,7 +181,7 @@ namespace DalriRa.ViewModels
 			// Without a stored token, no request is made and the page shows the error state.
 			if(Settings.Token.IsNullOrEmpty())
 			{
-				DevicePage.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.Error);
+				Device.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.Error);
 				return;
 			}
 			// User info and orders load one after the other. Each call sets Loading and then None
@@ -195,9 +194,9 @@ namespace DalriRa.ViewModels
 		{
 			// MainState drives the UI, so it is set on the main thread. BeginInvoke only queues
 			// the change, so it is not yet applied when the request starts.
-			DevicePage.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.Loading);
+			Device.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.Loading);
 			var response = await TryExecuteWithLoadingIndicatorsAsync(_restPoolService.CategoryAPI.Orders());
-			DevicePage.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.None);
+			Device.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.None);
 			// On an error or an empty response, all four lists keep their previous values, which
 			// are null on the first visit.
 			if(response.IsError)
@@ -328,9 +327,9 @@ namespace DalriRa.ViewModels
 
 		private async Task SetUserInfo()
 		{
-			DevicePage.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.Loading);
+			Device.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.Loading);
 			var response = await TryExecuteWithLoadingIndicatorsAsync(_restPoolService.AuthenticationAPI.Info(false));
-			DevicePage.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.None);
+			Device.BeginInvokeOnMainThread(() => MainState = Xamarin.Forms.StateSquid.State.None);
 			if(response.IsError)
 			{
 				return;

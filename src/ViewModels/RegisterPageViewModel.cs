@@ -74,8 +74,8 @@ namespace DalriRa.ViewModels
         #region Commands
         public DelegateCommand SignupCommand => new DelegateCommand(async () => await ExecuteSignupAsync());
         public DelegateCommand ShowCityCommand => new DelegateCommand(async () => await ExecuteShowCityAsync());
-        public DelegateCommand ShowTermsOfConditionalCommand => new DelegateCommand(async () => await NavigationService.NavigateAsync($"{Screens.WebPage}", ("title", "Kullanım Koşulları"), ("source", "https://mobileapi.dealsapp.example/htmls/kullanim.html")));
-        public DelegateCommand ShowNonDisclosureAgreementCommand => new DelegateCommand(async () => await NavigationService.NavigateAsync($"{Screens.WebPage}", ("title", "Gizlilik Sözleşmesi"), ("source", "https://mobileapi.dealsapp.example/htmls/gizlilik.html")));
+        public DelegateCommand ShowTermsOfConditionalCommand => new DelegateCommand(async () => await NavigationService.NavigateAsync(Screens.WebPage, ("title", "Kullanım Koşulları"), ("source", "https://mobileapi.dealsapp.example/htmls/kullanim.html")));
+        public DelegateCommand ShowNonDisclosureAgreementCommand => new DelegateCommand(async () => await NavigationService.NavigateAsync(Screens.WebPage, ("title", "Gizlilik Sözleşmesi"), ("source", "https://mobileapi.dealsapp.example/htmls/gizlilik.html")));
 
         #endregion
 
@@ -441,20 +441,20 @@ namespace DalriRa.ViewModels
             // PlayerId is sent as UserId as stored; logout sets it to an empty string.
             var playerId = Settings.PlayerId;
             // DeviceTypeId stays an empty string on any platform other than iOS and Android.
-            var playerType = "";
+            var deviceTypeId = "";
             if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
             {
-                playerType = "200";
+                deviceTypeId = "200";
             }
             if (Xamarin.Forms.Device.RuntimePlatform == "Android")
             {
-                playerType = "300";
+                deviceTypeId = "300";
             }
             // Coordinates are whatever Settings last holds; the splash screen updates them only
             // when location permission was already granted. They are written with a decimal point
             // whatever the device's culture.
             var lat = Settings.DefaultLatitude.ToString(CultureInfo.InvariantCulture);
-            var lang = Settings.DefaultLongitude.ToString(CultureInfo.InvariantCulture);
+            var lng = Settings.DefaultLongitude.ToString(CultureInfo.InvariantCulture);
             var registerRequest = new RegisterRequestDto()
             {
                 IstanbulNews = IsSelectedIstanbul,
@@ -472,9 +472,9 @@ namespace DalriRa.ViewModels
                 TatilNews = IsSelectedTatil,
                 UrunNews = IsSelectedUrun,
                 UserId = playerId,
-                DeviceTypeId = playerType,
+                DeviceTypeId = deviceTypeId,
                 Lat = lat,
-                Long = lang
+                Long = lng
             };
 
             // Register runs inside the loading-indicator wrapper. On IsError nothing is written to

@@ -91,18 +91,18 @@ namespace DalriRa.ViewModels
             }
         }
 
-        private string _roductCountText;
+        private string _productCountText;
         public string ProductCountText
         {
-            get => _roductCountText;
+            get => _productCountText;
             set
             {
-                if (string.Equals(_roductCountText, value, StringComparison.Ordinal))
+                if (string.Equals(_productCountText, value, StringComparison.Ordinal))
                 {
                     return;
                 }
 
-                SetProperty(ref _roductCountText, value);
+                SetProperty(ref _productCountText, value);
             }
         }
 
@@ -135,7 +135,7 @@ namespace DalriRa.ViewModels
                 return;
             }
 
-            await NavigationService.NavigateAsync($"{Screens.ProductDetailPage}",
+            await NavigationService.NavigateAsync(Screens.ProductDetailPage,
                                             ("id", arg.Id));
         }
 

@@ -210,7 +210,7 @@ namespace DalriRa.Services.Category.DTOs
         /// C# name is free to change.
         /// </summary>
         [JsonProperty("rediretct_url")]
-        public string RediretctUrl { get; set; }
+        public string RedirectUrl { get; set; }
 
         [JsonProperty("total_order_quantity")]
         public long TotalOrderQuantity { get; set; }
