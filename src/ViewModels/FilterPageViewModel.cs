@@ -144,7 +144,7 @@ namespace DalriRa.ViewModels
 
             // A new object is returned, so later edits on this page do not change what the
             // previous page received.
-            var result = new FilterModel
+            return new FilterModel
             {
                 Cocuk = Filter.Cocuk,
                 Diger = Filter.Diger,
@@ -160,8 +160,6 @@ namespace DalriRa.ViewModels
                 YemeIcme = Filter.YemeIcme,
                 CatIds = catIds
             };
-
-            return result;
         }
 
         private async Task ExecuteFilterAsync()

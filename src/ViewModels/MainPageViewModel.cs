@@ -368,8 +368,7 @@ namespace DalriRa.ViewModels
             {
                 // City names are sorted alphabetically; duplicates are kept. Any failure yields an
                 // empty list, which makes the caller return without a dialog.
-                var result = data.Select(s => s.CityName).OrderBy(s => s).ToList();
-                return result;
+                return data.Select(s => s.CityName).OrderBy(s => s).ToList();
             }
             catch (Exception ex)
             {

@@ -194,19 +194,19 @@ namespace DalriRa.ViewModels
         {
             // On error the method returns early and MyPlaces keeps the pins from the previous
             // search; an empty list clears them.
-            var list = await this.TryExecuteWithLoadingIndicatorsAsync(this._restPoolService.CategoryAPI.SearchMap(request));
-            if (list.IsError)
+            var response = await this.TryExecuteWithLoadingIndicatorsAsync(this._restPoolService.CategoryAPI.SearchMap(request));
+            if (response.IsError)
             {
                 return;
             }
 
-            if (list.Value.MapProducts.IsNullOrEmpty())
+            if (response.Value.MapProducts.IsNullOrEmpty())
             {
                 this.MyPlaces = new ObservableCollection<PlaceModel>();
                 return;
             }
 
-            var data = list.Value.MapProducts;
+            var data = response.Value.MapProducts;
 
             try
             {
@@ -291,7 +291,7 @@ namespace DalriRa.ViewModels
             // which no other place shares.
             Pin pinMap = (Pin)arg;
             var tag = pinMap.Tag as string;
-            var place = MyPlaces.FirstOrDefault(s => s.Tag == tag) ?? null;
+            var place = MyPlaces.FirstOrDefault(s => s.Tag == tag);
             if (place is null)
             {
                 return;
@@ -311,7 +311,7 @@ namespace DalriRa.ViewModels
 
             Pin pinMap = (Pin)arg;
             var tag = pinMap.Tag as string;
-            var place = MyPlaces.FirstOrDefault(s => s.Tag == tag) ?? null;
+            var place = MyPlaces.FirstOrDefault(s => s.Tag == tag);
             if (place is null)
             {
                 return;

@@ -111,8 +111,7 @@ namespace DalriRa.ViewModels
             {
                 // Any exception here, including one from WithTimeout, is logged and startup
                 // continues with Cities unset.
-                var categoryData =  _restPoolService.CategoryAPI.GetCategories(false);
-                var categoryDataResult = await categoryData.WithTimeout(2000);
+                var categoryDataResult = await _restPoolService.CategoryAPI.GetCategories(false).WithTimeout(2000);
                 if (categoryDataResult.IsNullOrEmpty())
                 {
                     return;

@@ -22,7 +22,7 @@ namespace DalriRa.Views
 
             // Runs on every appearance, including navigating back, so the event counts page views
             // rather than visits.
-            eventTracker.SendEvent($"FilterPage", new Dictionary<string, string> {
+            eventTracker.SendEvent("FilterPage", new Dictionary<string, string> {
                 {"platform", type.ToString()}
             });
         }

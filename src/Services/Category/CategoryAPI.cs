@@ -29,8 +29,7 @@ namespace DalriRa.Services.Category
             string key = nameof(GetCategories);
             if (!force && !Barrel.Current.IsExpired(key))
             {
-                var categories = Barrel.Current.Get<CategoryResponseDto>(key);
-                return categories;
+                return Barrel.Current.Get<CategoryResponseDto>(key);
             }
             else
             {
